@@ -97,6 +97,10 @@ public static class Scenes
         Set(new GameObject("Character Spawner").AddComponent<CharacterSpawner>(),
             "characters", characterPrefabs, "room", room, "deadCharacters", deadPrefabs);
         Set(new GameObject("Objective Spawner").AddComponent<ObjectiveSpawner>(), "room", room, "items", itemPrefabs);
+        if (room == "Dining Room")
+        {
+            new GameObject("Snack Spot").AddComponent<SnackSpot>();
+        }
     }
 
     static void GuessBoard()

@@ -16,6 +16,10 @@ public class Item : MonoBehaviour
         if (item == "Mess")
         {
             FindFirstObjectByType<ObjectiveManager>().IncrementComplete();
+            if (FindFirstObjectByType<ObjectiveManager>().GetObjectivesComplete() >= FindFirstObjectByType<ObjectiveManager>().GetObjectiveCount())
+            {
+                FindFirstObjectByType<ObjectiveManager>().SetTaskComplete(true);
+            }
             // Records the room so its mess is not spawned again this round.
             FindFirstObjectByType<ObjectiveManager>().AddRoomsSpawned(FindFirstObjectByType<ObjectiveSpawner>().GetRoom());
         }

@@ -184,6 +184,20 @@ public class GameTests
     }
 
     [Fact]
+    public void ObjectiveItem_AppearsInTheRoomAndIsPickedUp()
+    {
+        StartGame();
+        Objective("Drink");
+
+        string screen = Go("Kitchen");
+        Assert.Contains("Objective Text: Deliver drinks (0/3)", screen);
+        Assert.Contains("image Drink", screen);
+
+        Assert.DoesNotContain("image Drink", Play.Do("walk Drink"));
+        Assert.Equal("Drink", Session.GetPlayerHolding());
+    }
+
+    [Fact]
     public void Drinks_GivenToThreeCharacters_CompleteTheTask()
     {
         StartGame();
@@ -224,6 +238,46 @@ public class GameTests
         Assert.DoesNotContain("\"G\"", Play.Do("walk " + character));
         Assert.Contains("Deliver drinks (1/3)", Play.Do("press G"));
         Assert.Equal("Drink", Session.GetPlayerHolding());
+    }
+
+    [Fact]
+    public void Mess_CleanedInThreeRooms_CompletesTheTask_AndStaysCleaned()
+    {
+        StartGame();
+        Objective("Mess");
+
+        Go("Kitchen");
+        Assert.Contains("Clean up mess (1/3)", Play.Do("walk Mess"));
+        Go("Foyer");
+        Assert.DoesNotContain("image Mess", Go("Kitchen"));
+        Go("Foyer");
+        Go("Bedroom");
+        Play.Do("walk Mess");
+        Go("Foyer");
+        Assert.False(Objectives.GetTaskComplete());
+        Go("Bathroom");
+
+        Assert.Contains("Clean up mess (3/3)", Play.Do("walk Mess"));
+        Assert.True(Objectives.GetTaskComplete());
+    }
+
+    [Fact]
+    public void Snacks_PutOutOnTheSpotOnce_CompleteTheTask()
+    {
+        StartGame();
+        Objective("Snack");
+
+        Go("Kitchen");
+        Play.Do("walk Snack");
+        Go("Foyer");
+        Go("Dining Room");
+        Assert.Contains("Put out snacks (1/1)", Play.Do("walk Snack Spot"));
+        Assert.True(Objectives.GetTaskComplete());
+        Assert.Equal("N/A", Session.GetPlayerHolding());
+
+        Session.SetPlayerHolding("Snack");
+        Play.Do("walk Snack Spot");
+        Assert.Equal(1, Objectives.GetObjectivesComplete());
     }
 
     [Fact]
