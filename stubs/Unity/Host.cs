@@ -94,7 +94,7 @@ namespace UnityEngine
 
         public static bool Pending =>
             keysNext.Count > 0 || sceneToLoad != null || destroyQueue.Count > 0 || coroutines.Count > 0
-            || UnityWebRequest.inFlight > 0 || Live<MonoBehaviour>().Any(b => !b.started && b.enabled);
+            || UnityWebRequest.inFlight > 0 || NextToStart() != null;
 
         /// <summary>Runs frames until nothing is pending (at least one, at most maxFrames).</summary>
         public static void RunUntilIdle(int maxFrames = 2000)
@@ -116,8 +116,7 @@ namespace UnityEngine
             keysDown.UnionWith(keysNext);
             keysNext.Clear();
 
-            for (var next = Live<MonoBehaviour>().FirstOrDefault(b => !b.started && b.enabled); next != null;
-                 next = Live<MonoBehaviour>().FirstOrDefault(b => !b.started && b.enabled))
+            for (var next = NextToStart(); next != null; next = NextToStart())
             {
                 next.started = true;
                 Call(next, "Start");
@@ -160,6 +159,9 @@ namespace UnityEngine
                 build();
             }
         }
+
+        /// <summary>The earliest-created live, enabled behaviour that has not had its Start yet.</summary>
+        static MonoBehaviour NextToStart() => Live<MonoBehaviour>().FirstOrDefault(b => !b.started && b.enabled);
 
         internal static IEnumerable<T> Live<T>() =>
             objects.Where(o => o.Live).SelectMany(o => o.components).OfType<T>().OrderBy(c => (c as Object).id);
