@@ -177,8 +177,10 @@ public class GameSession : MonoBehaviour
     public void GameOver()
     {
         Debug.Log("Game Over");
-        StartCoroutine(SendGameData());
-        StartCoroutine(SendGameStats());
+        // Run on the persistent user manager: the game-over screen destroys this session, which
+        // would stop its coroutines before the requests finish.
+        FindFirstObjectByType<UserManager>().StartCoroutine(SendGameData());
+        FindFirstObjectByType<UserManager>().StartCoroutine(SendGameStats());
         // Destroys the component only, not its GameObject.
         Destroy(FindFirstObjectByType<ObjectiveManager>());
         FindFirstObjectByType<SceneLoader>().LoadGameOver();

@@ -10,7 +10,10 @@ public class Item : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        FindFirstObjectByType<GameSession>().SetPlayerHolding(item);
+        if (item != "Mess")
+        {
+            FindFirstObjectByType<GameSession>().SetPlayerHolding(item);
+        }
 
         // Handles the mess objective.
         if (item == "Mess")

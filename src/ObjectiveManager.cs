@@ -47,9 +47,10 @@ public class ObjectiveManager : MonoBehaviour
         //If there are more than one objective managers in the scene, destroy clone
         if (FindObjectsByType<ObjectiveManager>(FindObjectsSortMode.InstanceID).Length > 1)// If there are more than 1 objectives, destroy clone
         {
-            // Destroy only takes effect at the end of the frame, so the clone still runs the rest
-            // of Start below.
+            // Destroy only takes effect at the end of the frame, so the clone returns before it
+            // picks and shows an objective of its own.
             Destroy(gameObject);
+            return;
         }
         else //Persist only the first owner
         {

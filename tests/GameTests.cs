@@ -123,6 +123,11 @@ public class GameTests
         Assert.Equal(Session.GetRoundDeadCharacter() == "N/A" ? 0 : 1, Session.characterList.Count(c => !c.alive));
         Assert.Equal(1, Session.GetRound());
         Assert.NotNull(UnityEngine.Object.FindFirstObjectByType<PlayerPositionManager>());
+
+        // A later scene's own objective manager leaves the shown task and its progress alone.
+        Objectives.IncrementComplete();
+        new GameObject("Objective Manager").AddComponent<ObjectiveManager>();
+        Assert.Contains("(1/", Play.Do("leave"));
     }
 
     [Fact]
@@ -245,6 +250,7 @@ public class GameTests
     {
         StartGame();
         Objective("Mess");
+        Session.SetPlayerHolding("Drink");
 
         Go("Kitchen");
         Assert.Contains("Clean up mess (1/3)", Play.Do("walk Mess"));
@@ -259,6 +265,7 @@ public class GameTests
 
         Assert.Contains("Clean up mess (3/3)", Play.Do("walk Mess"));
         Assert.True(Objectives.GetTaskComplete());
+        Assert.Equal("Drink", Session.GetPlayerHolding());
     }
 
     [Fact]
