@@ -10,11 +10,6 @@ public class Item : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (item != "Mess")
-        {
-            FindFirstObjectByType<GameSession>().SetPlayerHolding(item);
-        }
-
         // Handles the mess objective.
         if (item == "Mess")
         {
@@ -25,6 +20,10 @@ public class Item : MonoBehaviour
             }
             // Records the room so its mess is not spawned again this round.
             FindFirstObjectByType<ObjectiveManager>().AddRoomsSpawned(FindFirstObjectByType<ObjectiveSpawner>().GetRoom());
+        }
+        else
+        {
+            FindFirstObjectByType<GameSession>().SetPlayerHolding(item);
         }
 
             Destroy(gameObject);
