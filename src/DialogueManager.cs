@@ -34,8 +34,6 @@ public class DialogueManager : MonoBehaviour
     {
         // Match character string to character to assign a list of DialogueState objects for that character. Select DialogueState[] based on character and cross reference round and killer.
         List<int> approvedIndexes = new List<int>();
-        // index is counted but never read.
-        int index = 0;
 
         if (character == "Dog")
         {
@@ -46,7 +44,6 @@ public class DialogueManager : MonoBehaviour
                 {
                     approvedIndexes.Add(i);
                 }
-                index++;
             }
             
             for (int i = 0; i < dogDialogue.Length; i++)
@@ -67,8 +64,6 @@ public class DialogueManager : MonoBehaviour
                     approvedIndexes.Add(i);
                     Debug.Log("Killer Found");
                 }
-
-                index++;
             }
 
             for (int i = 0; i < penguinDialogue.Length; i++)
@@ -88,8 +83,6 @@ public class DialogueManager : MonoBehaviour
                 {
                     approvedIndexes.Add(i);
                 }
-
-                index++;
             }
 
             for (int i = 0; i < rabbitDialogue.Length; i++)
@@ -108,8 +101,6 @@ public class DialogueManager : MonoBehaviour
                 {
                     approvedIndexes.Add(i);
                 }
-
-                index++;
             }
 
             for (int i = 0; i < redPandaDialogue.Length; i++)
@@ -128,8 +119,6 @@ public class DialogueManager : MonoBehaviour
                 {
                     approvedIndexes.Add(i);
                 }
-
-                index++;
             }
 
             for (int i = 0; i < sheepDialogue.Length; i++)
