@@ -84,7 +84,7 @@ public class GameSession : MonoBehaviour
     private void DetermineKiller()
     {
         // Generate random number between 0 and 4.
-        int killerIndex = UnityEngine.Random.Range(0, 5);
+        int killerIndex = UnityEngine.Random.Range(0, characterList.Count);
 
         // Set character state to killer and add this to variable.
         characterList[killerIndex].killer = true;
